@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class DestroyGameObjectBehaviour : MonoBehaviour {
+	public void DestroyInstance() {
+		Destroy(gameObject);
+	}
+}

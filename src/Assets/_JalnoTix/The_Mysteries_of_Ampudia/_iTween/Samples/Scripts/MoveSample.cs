@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Move sample.
+/// </summary>
+public class MoveSample : MonoBehaviour
+{
+	
+	void Start()
+	{
+        iTween.MoveBy(gameObject,iTween.Hash("x",2,"easeType","easeInOutExpo","loopType","pingPong","delay",.1));
+	}
+}

@@ -1,0 +1,13 @@
+using UnityEngine;
+
+/// <summary>
+/// Rotate sample.
+/// </summary>
+public class RotateSample : MonoBehaviour
+{
+	
+	void Start()
+	{
+        iTween.RotateBy(gameObject,iTween.Hash("x",.25,"easeType","easeInOutBack","loopType","pingPong","delay",.4));
+	}
+}
