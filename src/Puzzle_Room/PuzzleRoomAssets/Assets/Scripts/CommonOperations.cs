@@ -5,9 +5,6 @@ using UnityEngine.EventSystems;
 using System;
 using System.Collections;
 
-public delegate void PointerEnterEventDelegate(GameObject button);
-public delegate void OnClickEventDelegate(GameObject button);
-
 public class CommonOperations : MonoBehaviour 
 {
 	public static CommonOperations Instance { get; set; }
