@@ -54,7 +54,8 @@ namespace UnityEngine
 			if (loaded.TryGetValue(key, out asset))
 				return asset;
 			string file = Path.Combine(AppContext.BaseDirectory, "Resources", path);
-			string extension = new[] { ".xml", ".txt", ".png", ".wav", ".ogg" }.FirstOrDefault(e => File.Exists(file + e));
+			string extension = new[] { ".xml", ".txt", ".png", ".wav", ".ogg" }.FirstOrDefault(e => File.Exists(file + e) && (type == typeof(Object)
+				|| (e == ".png") == (type == typeof(Sprite) || type == typeof(Texture2D)) && (e == ".xml" || e == ".txt") == (type == typeof(TextAsset))));
 			if (extension == ".xml" || extension == ".txt")
 				asset = new TextAsset { text = File.ReadAllText(file + extension) };
 			else if (extension == ".png" && type == typeof(Sprite))

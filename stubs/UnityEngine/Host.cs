@@ -359,7 +359,7 @@ namespace UnityEngine
 		{
 			if (target == null || !target.activeInHierarchy)
 				return;
-			foreach (EventTrigger trigger in target.GetComponents<EventTrigger>())
+			foreach (EventTrigger trigger in target.GetComponents<EventTrigger>().ToArray())
 				foreach (EventTrigger.Entry entry in trigger.triggers.Where(e => e.eventID == type).ToArray())
 					entry.callback.Invoke(new BaseEventData());
 		}
