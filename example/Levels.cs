@@ -53,9 +53,7 @@ public static class Levels
 		GameObject prefab = Make(name, assets.transform, width, height);
 		prefab.AddComponent<Button>();
 		prefab.AddComponent<Image>();
-		CommentaryBehaviour commentary = prefab.AddComponent<CommentaryBehaviour>();
-		commentary.defaultText = StringsEnum.commentaryDefault;
-		Trigger(prefab, EventTriggerType.PointerExit, commentary, "ClearCommentary");
+		Commentary(prefab, null, StringsEnum.None);
 		return prefab;
 	}
 

@@ -67,7 +67,7 @@ public class GameTests
 		Assert.True(EventManager.EventStatusList[(int)Events.B0]);
 		Assert.Equal("RoomBMusic", EpisodeManager.MusicPlayer.clip.name);
 		Assert.Equal(0.5f, EpisodeManager.MusicPlayer.volume, 3);
-		Assert.Equal("RoomB", new SavedRoom().Name);
+		Assert.Equal("RoomB", Saved().ActiveRoomName);
 
 		Play.Click(Play.RoomButton("PeanutsButton"));
 		Play.Click(Play.RoomButton("PeanutsButton"));
@@ -99,7 +99,7 @@ public class GameTests
 		System.IO.File.Delete(PlayerPrefs.file);
 		Play.Click(Play.RoomButton("ExitButton"));
 		Assert.Equal("RoomA", EpisodeManager.ActiveRoomName);
-		Assert.Equal("RoomB", new SavedRoom().Name);
+		Assert.Equal("RoomB", Saved().ActiveRoomName);
 	}
 
 	[Fact]
@@ -185,7 +185,7 @@ public class GameTests
 		Assert.True(EventManager.EventStatusList[(int)Events.D0]);
 		Assert.NotNull(Play.Item(StringsEnum.GreenKey));
 		Assert.Contains(BlocNotesManager.BlocNotesPages, p => p.GetComponent<BlocNotesPageBehaviour>().NoteLevelList.Contains(1) && p.GetComponent<BlocNotesPageBehaviour>().PageName == StringsEnum.MrGilbert);
-		Assert.Contains(StringsEnum.GreenKey.ToString(), SavedGameItems());
+		Assert.Contains(StringsEnum.GreenKey.ToString(), string.Join(",", Saved().InventoryItemResources));
 
 		Play.Click(Play.Item(StringsEnum.GreenKey));
 		Play.Click(Play.Item(StringsEnum.DaphnePicture));
@@ -281,7 +281,7 @@ public class GameTests
 		Play.Click("Room/MenuButton");
 		Assert.Equal("Save", Play.Text("MenuBox/SaveButton/Text"));
 		Play.Click("MenuBox/SaveButton");
-		Assert.Contains(StringsEnum.DaphnePicture.ToString(), SavedGameItems());
+		Assert.Contains(StringsEnum.DaphnePicture.ToString(), string.Join(",", Saved().InventoryItemResources));
 		Play.Click("MenuBox/BackToGameButton");
 		Assert.False(Play.Find("MenuBox").activeSelf);
 		Play.Click("Room/MenuButton");
@@ -297,18 +297,8 @@ public class GameTests
 		Assert.Equal("PrologueMusic", EpisodeManager.MusicPlayer.clip.name);
 	}
 
-	static string SavedGameItems()
+	static EpisodeManager.SaveData Saved()
 	{
-		return string.Join(",", new SavedGame().Data.InventoryItemResources);
-	}
-
-	class SavedGame
-	{
-		public EpisodeManager.SaveData Data = (EpisodeManager.SaveData)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(new System.IO.MemoryStream(System.Convert.FromBase64String(PlayerPrefs.GetString(EpisodeManager.SaveGameName))));
-	}
-
-	class SavedRoom
-	{
-		public string Name = new SavedGame().Data.ActiveRoomName;
+		return (EpisodeManager.SaveData)new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter().Deserialize(new System.IO.MemoryStream(System.Convert.FromBase64String(PlayerPrefs.GetString(EpisodeManager.SaveGameName))));
 	}
 }
