@@ -3,8 +3,8 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
 /// <summary>
-/// Does the part of Unity's two scenes: builds level 0 "Menu" and level 1 "Game" out of the game's classes,
-/// with the objects, fields and wiring that the scripts use, and registers them with the engine.
+/// Does the part of Unity's scenes: builds level 0 "Menu", level 1 "Game" and level 2 "Samples" (iTween's samples)
+/// out of the game's classes, with the objects, fields and wiring that the scripts use, and registers them with the engine.
 /// </summary>
 public static class Levels
 {
@@ -14,6 +14,7 @@ public static class Levels
 	{
 		Host.RegisterLevel(0, "Menu", BuildMenu);
 		Host.RegisterLevel(1, "Game", BuildGame);
+		Host.RegisterLevel(2, "Samples", BuildSamples);
 	}
 
 	// the shared assets, made once and kept across levels like Unity's prefabs
@@ -186,6 +187,14 @@ public static class Levels
 		episode.objectsInteractionClip = Resources.Load<AudioClip>(ResourcesEnum.ObjectsInteractionSound.ToString());
 		episode.xmlThoughts = Resources.Load<TextAsset>("Thoughts");
 		episode.startingRoomName = "RoomA";
+	}
+
+	static void BuildSamples()
+	{
+		GameObject sample = Make("Sample", null);
+		sample.AddComponent<MoveSample>();
+		sample.AddComponent<RotateSample>();
+		sample.AddComponent<SampleInfo>();
 	}
 
 	static GameObject Make(string name, Transform parent, float width = 0, float height = 0)

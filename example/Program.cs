@@ -5,17 +5,21 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// The start: does the host's part of Unity. Loads level 0, shows the screen, then reads one command a line
-/// (click N [X Y], enter N, exit N, key K, wait S, quit), runs about a second of frames and shows the screen again.
+/// The start: does the host's part of Unity. Loads level 0 (or the iTween samples' level, given "Samples"), shows the
+/// screen, then reads one command a line (click N [X Y], enter N, exit N, key K, gui LABEL, wait S, quit), runs about
+/// a second of frames and shows the screen again.
 /// </summary>
 public static class Program
 {
 	static List<GameObject> buttons = new List<GameObject>();
 
-	public static void Main()
+	public static void Main(string[] args)
 	{
 		Levels.Register();
-		Application.LoadLevel(0);
+		if (args.Length > 0 && args[0] == "Samples")
+			Application.LoadLevel("Samples");
+		else
+			Application.LoadLevel(0);
 		Host.Run(1);
 		Show();
 		string line;
@@ -35,6 +39,8 @@ public static class Program
 					Host.Exit(buttons[int.Parse(words[1])]);
 				else if (words[0] == "key")
 					Host.PressKey((KeyCode)Enum.Parse(typeof(KeyCode), words[1], true));
+				else if (words[0] == "gui")
+					Host.ClickGui(line.Trim().Substring(3).Trim());
 				else if (words[0] == "wait")
 					seconds = float.Parse(words[1]);
 				else
@@ -44,7 +50,7 @@ public static class Program
 			}
 			catch (Exception ex) when (ex is FormatException || ex is ArgumentException || ex is IndexOutOfRangeException)
 			{
-				Console.Error.WriteLine("Commands: click N [X Y], enter N, exit N, key K, wait S, quit. " + ex.Message);
+				Console.Error.WriteLine("Commands: click N [X Y], enter N, exit N, key K, gui LABEL, wait S, quit. " + ex.Message);
 			}
 		}
 	}
@@ -55,6 +61,9 @@ public static class Program
 		Console.WriteLine("----------------------------------------");
 		foreach (GameObject root in Host.Roots.ToArray())
 			Show(root, false);
+		GameObject sample = Host.Roots.FirstOrDefault(r => r.name == "Sample");
+		if (sample != null)
+			Console.WriteLine(string.Format("sample: position x {0:0.00}, rotation x {1:0}", sample.transform.localPosition.x, sample.transform.localEulerAngles.x));
 		Console.WriteLine("cursor: " + (Cursor.Current == null ? "none" : Cursor.Current.name));
 		AudioSource music = EpisodeManager.MusicPlayer;
 		if (music != null)

@@ -64,11 +64,9 @@ public class PortalAndSamplesTests
 	public void J20_TheITweenSamplesMoveAndTurnBackAndForthAndShowTheirInfo()
 	{
 		Play.Menu();
-		GameObject sample = new GameObject("Sample");
-		sample.AddComponent<MoveSample>();
-		sample.AddComponent<RotateSample>();
-		sample.AddComponent<SampleInfo>();
+		Application.LoadLevel("Samples");
 		Host.Run(1.1f);
+		GameObject sample = Play.Find("Sample");
 		Assert.Equal(2, sample.transform.localPosition.x, 1);
 		Host.Run(0.3f);
 		Assert.Equal(90, sample.transform.localEulerAngles.x, 0);
