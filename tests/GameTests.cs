@@ -79,7 +79,7 @@ public class GameTests
 		AudioSource.Played.Clear();
 		Play.Click(Play.RoomButton("LopsidedPaintingButton"));
 		Assert.Equal("LopsidedPainting", Play.Find("ExaminePictureBox/Background/ConsiderationsContainer/PictureImage").GetComponent<Image>().sprite.name);
-		Assert.Equal("A painting of a storm over Ampudia.", Play.Text("ExaminePictureBox/" + Play.ConsiderationsText.Substring("ConsiderationsBox/".Length)));
+		Assert.Equal("A painting of a storm over Ampudia.", Play.Text("ExaminePictureBox/Background/ConsiderationsContainer/ConsiderationsText/Text"));
 		Assert.Contains("HellteethRoarSound", AudioSource.Played);
 
 		BlocNotesManager.AddNote(StringsEnum.Lora, 0);
