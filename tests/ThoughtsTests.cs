@@ -30,6 +30,11 @@ public class ThoughtsTests
 		EventManager.EventStatusList[(int)Events.B0] = true;
 		for (int i = 0; i < 50; i++)
 			Assert.Equal("plain", ToughtsManager.GetThought());
+
+		Load("<thoughts buffer=\"0\"><thought><text>a</text><activeif>A0</activeif></thought></thoughts>");
+		var none = System.Threading.Tasks.Task.Run(ToughtsManager.GetThought);
+		Assert.True(none.Wait(5000));
+		Assert.Equal(string.Empty, none.Result);
 	}
 
 	[Fact]

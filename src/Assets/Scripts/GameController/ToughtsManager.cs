@@ -90,7 +90,7 @@ public static class ToughtsManager {
 	//Este metodo básicamente no hace más que buscar entre los threads no mostrados y devolver
 	//uno dependiendo de la lógica hasta el momento en la que es invocada.
 	public static string GetThought() {		
-		if (ThoughtsList.Count > 0) {
+		if (ThoughtsList.Exists(thought => thought.isActivable())) {
 			ThoughtElement elem = null;
 			int randomNumber;			
 			
