@@ -40,6 +40,7 @@ public class RulesTests
 	[Fact]
 	public void TheRoomCounterMovesButtonsAndAtItsMaximumRunsItsActionsAndReloadsTheRooms()
 	{
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
 		Play.Game();
 		Play.ToTheBar();
 		Play.AssertAt(Play.RoomButton("PeanutsButton"), 0.2f, -0.25f);

@@ -2,6 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using System;
 using System.Xml;
+using System.Globalization;
 using System.Text.RegularExpressions;
 
 public class RoomsManager : MonoBehaviour {
@@ -213,11 +214,11 @@ public class RoomsManager : MonoBehaviour {
 				if (offsetAttribute != null)
 				{
 					string[] offsetText = offsetAttribute.InnerText.Trim().Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
-					offset = new Vector2(float.Parse(offsetText[0].Replace(",", ".")), float.Parse(offsetText[1].Replace(",", ".")));
+					offset = new Vector2(float.Parse(offsetText[0].Replace(",", "."), CultureInfo.InvariantCulture), float.Parse(offsetText[1].Replace(",", "."), CultureInfo.InvariantCulture));
 				}
 
-				Vector2 relativePositionWithOffset = new Vector2(float.Parse(relativePosition[0].Replace(",", ".")) + offset.x
-				                                                 , float.Parse(relativePosition[1].Replace(",", ".")) + offset.y);
+				Vector2 relativePositionWithOffset = new Vector2(float.Parse(relativePosition[0].Replace(",", "."), CultureInfo.InvariantCulture) + offset.x
+				                                                 , float.Parse(relativePosition[1].Replace(",", "."), CultureInfo.InvariantCulture) + offset.y);
 
 				// insert the new button
 				GameObject buttonObject =  CommonOperations.InsertBackgroundButton(sceneBackground
@@ -421,8 +422,8 @@ public class RoomsManager : MonoBehaviour {
 						if (counterMultiplierAttribute != null)
 						{
 							string[] offsetMultiplierText = counterMultiplierAttribute.InnerText.Trim().Split(new string[] { ";" }, StringSplitOptions.RemoveEmptyEntries);
-							Vector2 offset = new Vector2(float.Parse(offsetMultiplierText[0].Replace(",", ".")) * counterValue
-							                             , float.Parse(offsetMultiplierText[1].Replace(",", ".")) * counterValue);
+							Vector2 offset = new Vector2(float.Parse(offsetMultiplierText[0].Replace(",", "."), CultureInfo.InvariantCulture) * counterValue
+							                             , float.Parse(offsetMultiplierText[1].Replace(",", "."), CultureInfo.InvariantCulture) * counterValue);
 							XmlAttribute offsetAttribute = buttonModifyNode.Attributes["offset"];
 							if (offsetAttribute != null)
 							{
