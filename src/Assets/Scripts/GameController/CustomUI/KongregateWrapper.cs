@@ -25,7 +25,7 @@ public class KongregateWrapper : MonoBehaviour {
 
 	public void OnKongregateAPILoaded(string userInfoString) {
 		IsKongregate = true;
-		string[] parameters = userInfoString.Split(new string[] { "|" }, System.StringSplitOptions.RemoveEmptyEntries);
+		string[] parameters = userInfoString.Split(new string[] { "|" }, System.StringSplitOptions.None);
 		UserId = int.Parse(parameters[0]);
 		Username = parameters[1];
 		GameAuthToken = parameters[2];
