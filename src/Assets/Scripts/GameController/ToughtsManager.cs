@@ -57,14 +57,14 @@ public static class ToughtsManager {
 			if (node != null) {
 				string[] list = node.InnerText.Trim().Split(new string[] {","}, System.StringSplitOptions.RemoveEmptyEntries);
 				foreach (string current in list) {					
-					activators.Add((Events)(int)System.Enum.Parse(typeof(Events), current));
+					activators.Add((Events)System.Enum.Parse(typeof(Events), current));
 				}
 			}
 			
 			if (node2 != null) {
 				string[] list = node2.InnerText.Trim().Split(new string[] {","}, System.StringSplitOptions.RemoveEmptyEntries);
 				foreach (string current in list) {
-					inactivators.Add((Events)(int)System.Enum.Parse(typeof(Events), current));
+					inactivators.Add((Events)System.Enum.Parse(typeof(Events), current));
 				}
 			}
 			

@@ -16,7 +16,7 @@ public class RaycastMask : MonoBehaviour, ICanvasRaycastFilter {
 		_sprite = _image.sprite;
 		RectTransform _rectTransform = (RectTransform)this.transform;
 		Vector2 _localPoint;
-		RectTransformUtility.ScreenPointToLocalPointInRectangle((RectTransform)this.transform, sp, eventCamera, out _localPoint);
+		RectTransformUtility.ScreenPointToLocalPointInRectangle(_rectTransform, sp, eventCamera, out _localPoint);
 		Vector2 normalizedPosition = new Vector2(_localPoint.x + _rectTransform.pivot.x * _rectTransform.rect.width, _localPoint.y + _rectTransform.pivot.y * _rectTransform.rect.height);
 		Rect spriteRect = _sprite.textureRect;
 		Rect rect = _rectTransform.rect;
