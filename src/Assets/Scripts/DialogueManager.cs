@@ -72,18 +72,18 @@ public class DialogueManager : MonoBehaviour {
                 if (disabledIfGameNode == null || (disabledIfGameNode != null && !disabledIf)) {
                     // Step is valid
                     dialogueText.text = string.Format("\n{0}", Regex.Replace(step.SelectSingleNode("text").InnerText.Trim(), @"(^[ ]*)", string.Empty, RegexOptions.Multiline));
-                    XmlNode characterChildNode = step.SelectSingleNode("name");
+                    XmlNode stepChildNode = step.SelectSingleNode("name");
                     // Game opted not to show a text. Hides background
-                    if (characterChildNode != null) {
-                        nameText.text = characterChildNode.InnerText.Trim();
+                    if (stepChildNode != null) {
+                        nameText.text = stepChildNode.InnerText.Trim();
                         nameText.transform.parent.gameObject.SetActive(true);
                     } else {
                         nameText.transform.parent.gameObject.SetActive(false);
                     }
                     // Game opted not to show a portrait. Hides background
-                    characterChildNode = step.SelectSingleNode("portrait");
-                    if (characterChildNode != null) {
-                        portraitImage.sprite = Resources.Load<Sprite>(characterChildNode.InnerText.Trim());
+                    stepChildNode = step.SelectSingleNode("portrait");
+                    if (stepChildNode != null) {
+                        portraitImage.sprite = Resources.Load<Sprite>(stepChildNode.InnerText.Trim());
                         portraitImage.transform.parent.gameObject.SetActive(true);
                     } else {
                         portraitImage.transform.parent.gameObject.SetActive(false);
@@ -126,14 +126,14 @@ public class DialogueManager : MonoBehaviour {
                     ShowChoices();
 
                     // Use soundfx only if a resource is defined
-                    characterChildNode = step.SelectSingleNode("soundfx");
-                    if (characterChildNode != null) {
-                        EpisodeManager.PlayClip(Resources.Load<AudioClip>(characterChildNode.Attributes["resource"].InnerText.Trim()));
+                    stepChildNode = step.SelectSingleNode("soundfx");
+                    if (stepChildNode != null) {
+                        EpisodeManager.PlayClip(Resources.Load<AudioClip>(stepChildNode.Attributes["resource"].InnerText.Trim()));
                     }
                     // Use startmusic only if a resource is defined
-                    characterChildNode = step.SelectSingleNode("startmusic");
-                    if (characterChildNode != null) {
-                        CommonOperations.Instance.StartMusic(Resources.Load<AudioClip>(characterChildNode.Attributes["resource"].InnerText.Trim()), EpisodeManager.Volume);
+                    stepChildNode = step.SelectSingleNode("startmusic");
+                    if (stepChildNode != null) {
+                        CommonOperations.Instance.StartMusic(Resources.Load<AudioClip>(stepChildNode.Attributes["resource"].InnerText.Trim()), EpisodeManager.Volume);
                     }
 
                     XmlNodeList eventList = step.SelectNodes("events/event");
@@ -181,18 +181,18 @@ public class DialogueManager : MonoBehaviour {
                         }
 					}
 
-					characterChildNode = step.SelectSingleNode("refreshRoom");
-					if(characterChildNode != null) {
+					stepChildNode = step.SelectSingleNode("refreshRoom");
+					if(stepChildNode != null) {
 						EpisodeManager.ActiveRoom.SendMessage("DrawActionButtons");
 					}
 
-					characterChildNode = step.SelectSingleNode("setcounter");
-					if(characterChildNode != null) {
-						XmlAttribute characterAttribute = characterChildNode.Attributes["value"];
+					stepChildNode = step.SelectSingleNode("setcounter");
+					if(stepChildNode != null) {
+						XmlAttribute valueAttribute = stepChildNode.Attributes["value"];
 						string value = string.Empty;
 						// Drop var value to reset the current trigger counter
-						if(characterAttribute != null) {
-							value = characterChildNode.Attributes["value"].InnerText.Trim();
+						if(valueAttribute != null) {
+							value = stepChildNode.Attributes["value"].InnerText.Trim();
 							EpisodeManager.ActiveRoom.SendMessage("SetCounter", int.Parse(value));
 						} else {
 							EpisodeManager.ActiveRoom.SendMessage("SetCounter", SendMessageOptions.RequireReceiver);
@@ -201,8 +201,8 @@ public class DialogueManager : MonoBehaviour {
 					}
 
 					// Save progress when defined
-					characterChildNode = step.SelectSingleNode("savegame");
-					if(characterChildNode != null) {
+					stepChildNode = step.SelectSingleNode("savegame");
+					if(stepChildNode != null) {
 						EpisodeManager.SaveGameData();
 					}
 

@@ -107,10 +107,10 @@ public class ObjectInteractionManager : MonoBehaviour
 				
 				//check event status list
 				XmlNodeList nodeList = interactionNode.SelectNodes("events/event");
-				foreach(XmlNode node2 in nodeList)
+				foreach(XmlNode eventNode in nodeList)
 				{
-					Events eventNumber = (Events) Enum.Parse(typeof(Events), node2.Attributes["id"].InnerText.Trim());
-					bool newValue = bool.Parse(node2.Attributes["value"].InnerText.Trim());
+					Events eventNumber = (Events) Enum.Parse(typeof(Events), eventNode.Attributes["id"].InnerText.Trim());
+					bool newValue = bool.Parse(eventNode.Attributes["value"].InnerText.Trim());
 					
 					//assign the event value in the array
 					EventManager.EventStatusList[(int)eventNumber] = newValue;
@@ -118,17 +118,17 @@ public class ObjectInteractionManager : MonoBehaviour
 				
 				//check for notes
 				nodeList = interactionNode.SelectNodes("notes/note");
-				foreach(XmlNode node2 in nodeList)
+				foreach(XmlNode noteNode in nodeList)
 				{
-					StringsEnum noteName = (StringsEnum)Enum.Parse(typeof(StringsEnum), node2.Attributes["noteName"].InnerText.Trim());
+					StringsEnum noteName = (StringsEnum)Enum.Parse(typeof(StringsEnum), noteNode.Attributes["noteName"].InnerText.Trim());
 					int noteNumber = 0;
-					if(node2.Attributes["noteNumber"] != null)
-						noteNumber = int.Parse(node2.Attributes["noteNumber"].InnerText.Trim());
+					if(noteNode.Attributes["noteNumber"] != null)
+						noteNumber = int.Parse(noteNode.Attributes["noteNumber"].InnerText.Trim());
 					
 					//if is add update bloc notes else remove page
 					bool isAdd = true;
-					if(node2.Attributes["isAdd"] != null)
-						isAdd = bool.Parse(node2.Attributes["isAdd"].InnerText.Trim());
+					if(noteNode.Attributes["isAdd"] != null)
+						isAdd = bool.Parse(noteNode.Attributes["isAdd"].InnerText.Trim());
 					
 					if(isAdd)
 						BlocNotesManager.AddNote(noteName, noteNumber);
@@ -138,13 +138,13 @@ public class ObjectInteractionManager : MonoBehaviour
 				
 				//check for inventory items
 				nodeList = interactionNode.SelectNodes("items/item");
-				foreach(XmlNode node2 in nodeList)
+				foreach(XmlNode itemNode in nodeList)
 				{
-					StringsEnum itemName = (StringsEnum)Enum.Parse(typeof(StringsEnum), node2.Attributes["name"].InnerText.Trim());
-					StringsEnum itemDescription = (StringsEnum)Enum.Parse(typeof(StringsEnum), node2.Attributes["description"].InnerText.Trim());
-					ResourcesEnum itemResource = (ResourcesEnum)Enum.Parse(typeof(ResourcesEnum), node2.Attributes["iconResource"].InnerText.Trim());
-					Events itemEvent = (Events) Enum.Parse(typeof(Events), node2.Attributes["event"].InnerText.Trim());
-					bool isAdd = bool.Parse(node2.Attributes["isAdd"].InnerText.Trim());
+					StringsEnum itemName = (StringsEnum)Enum.Parse(typeof(StringsEnum), itemNode.Attributes["name"].InnerText.Trim());
+					StringsEnum itemDescription = (StringsEnum)Enum.Parse(typeof(StringsEnum), itemNode.Attributes["description"].InnerText.Trim());
+					ResourcesEnum itemResource = (ResourcesEnum)Enum.Parse(typeof(ResourcesEnum), itemNode.Attributes["iconResource"].InnerText.Trim());
+					Events itemEvent = (Events) Enum.Parse(typeof(Events), itemNode.Attributes["event"].InnerText.Trim());
+					bool isAdd = bool.Parse(itemNode.Attributes["isAdd"].InnerText.Trim());
 
 					if(!EventManager.EventStatusList[(int) itemEvent])
 					{
@@ -185,10 +185,10 @@ public class ObjectInteractionManager : MonoBehaviour
 
 				//check kong statistics
 				nodeList = interactionNode.SelectNodes("statistics/statistic");
-				foreach(XmlNode node2 in nodeList)
+				foreach(XmlNode statisticNode in nodeList)
 				{
-					string statisticName = node2.Attributes["name"].InnerText.Trim();
-					int statisticValue = int.Parse(node2.Attributes["value"].InnerText.Trim());
+					string statisticName = statisticNode.Attributes["name"].InnerText.Trim();
+					int statisticValue = int.Parse(statisticNode.Attributes["value"].InnerText.Trim());
 					
 					//if kongregate wrapper object is null do nothing
 					try

@@ -47,22 +47,22 @@ public static class ToughtsManager {
 			ThoughtsList.Add(new ThoughtElement(thoughtContent, null));
 			
 			//Parse <activeif>
-			XmlNode node = XmlThoughts.DocumentElement.ChildNodes[thought].SelectSingleNode("activeif");
+			XmlNode activeIfNode = XmlThoughts.DocumentElement.ChildNodes[thought].SelectSingleNode("activeif");
 			//Parse <disabledif>
-			XmlNode node2 = XmlThoughts.DocumentElement.ChildNodes[thought].SelectSingleNode("disabledif");
+			XmlNode disabledIfNode = XmlThoughts.DocumentElement.ChildNodes[thought].SelectSingleNode("disabledif");
 			
 			List<Events> activators = new List<Events>();
 			List<Events> inactivators = new List<Events>();
 			
-			if (node != null) {
-				string[] list = node.InnerText.Trim().Split(new string[] {","}, System.StringSplitOptions.RemoveEmptyEntries);
+			if (activeIfNode != null) {
+				string[] list = activeIfNode.InnerText.Trim().Split(new string[] {","}, System.StringSplitOptions.RemoveEmptyEntries);
 				foreach (string current in list) {					
 					activators.Add((Events)System.Enum.Parse(typeof(Events), current));
 				}
 			}
 			
-			if (node2 != null) {
-				string[] list = node2.InnerText.Trim().Split(new string[] {","}, System.StringSplitOptions.RemoveEmptyEntries);
+			if (disabledIfNode != null) {
+				string[] list = disabledIfNode.InnerText.Trim().Split(new string[] {","}, System.StringSplitOptions.RemoveEmptyEntries);
 				foreach (string current in list) {
 					inactivators.Add((Events)System.Enum.Parse(typeof(Events), current));
 				}

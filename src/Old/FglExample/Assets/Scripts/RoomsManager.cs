@@ -112,8 +112,8 @@ public class RoomsManager : MonoBehaviour {
 			if (activeIf && !disabledIf)
 			{
 				// save flag
-				XmlNode savenNode = startingNode.SelectSingleNode("savegame");
-				if (savenNode != null) 
+				XmlNode startingSaveNode = startingNode.SelectSingleNode("savegame");
+				if (startingSaveNode != null) 
 				{
 					EpisodeManager.SaveGameData();
 				}
@@ -569,9 +569,9 @@ public class RoomsManager : MonoBehaviour {
 			string[] activeEvents = eventsAttribute.InnerText.Trim().Split(new string[] { ",", "+" }, StringSplitOptions.RemoveEmptyEntries);
 			
 			bool activeEventsStatus = containsComma;	// true for comma and, false for or
-			foreach (string asactiveEvent in activeEvents)
+			foreach (string activeEvent in activeEvents)
 			{
-				Events eventId = (Events)Enum.Parse(typeof(Events), asactiveEvent);
+				Events eventId = (Events)Enum.Parse(typeof(Events), activeEvent);
 				
 				if (containsComma)
 				{

@@ -78,10 +78,10 @@ public class StartingMenuManager : MonoBehaviour {
 		StringsManager.XmlStrings.LoadXml(inputStringsManagerXml.text);
 
 		// load the continue button
-		string saveGameUsername = string.Empty;
+		string savedGame = string.Empty;
 		try
 		{
-			saveGameUsername = PlayerPrefs.GetString(EpisodeManager.SaveGameName);
+			savedGame = PlayerPrefs.GetString(EpisodeManager.SaveGameName);
 		}
 		catch (Exception ex)
 		{
@@ -89,7 +89,7 @@ public class StartingMenuManager : MonoBehaviour {
 			EpisodeManager.LoadGameErrorMessage = ex.Message;
 		}
 
-		if (string.IsNullOrEmpty (saveGameUsername))
+		if (string.IsNullOrEmpty (savedGame))
 		{
 			continueButton.interactable = false;
 		}
