@@ -189,11 +189,9 @@ public class DialogueManager : MonoBehaviour {
 					stepChildNode = step.SelectSingleNode("setcounter");
 					if(stepChildNode != null) {
 						XmlAttribute valueAttribute = stepChildNode.Attributes["value"];
-						string value = string.Empty;
 						// Drop var value to reset the current trigger counter
 						if(valueAttribute != null) {
-							value = stepChildNode.Attributes["value"].InnerText.Trim();
-							EpisodeManager.ActiveRoom.SendMessage("SetCounter", int.Parse(value));
+							EpisodeManager.ActiveRoom.SendMessage("SetCounter", int.Parse(valueAttribute.InnerText.Trim()));
 						} else {
 							EpisodeManager.ActiveRoom.SendMessage("SetCounter", SendMessageOptions.RequireReceiver);
 						}

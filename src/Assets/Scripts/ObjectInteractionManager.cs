@@ -166,11 +166,9 @@ public class ObjectInteractionManager : MonoBehaviour
 				{
 					XmlAttribute value = node.Attributes["value"];
 					
-					string counterValue = string.Empty;
 					if(value !=null)
 					{
-						counterValue = node.Attributes["value"].InnerText.Trim();
-						EpisodeManager.ActiveRoom.SendMessage("SetCounter", int.Parse(counterValue));
+						EpisodeManager.ActiveRoom.SendMessage("SetCounter", int.Parse(value.InnerText.Trim()));
 					}
 					else
 						EpisodeManager.ActiveRoom.SendMessage("SetCounter");

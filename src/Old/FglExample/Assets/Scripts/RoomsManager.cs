@@ -272,11 +272,9 @@ public class RoomsManager : MonoBehaviour {
 		if (setGlobalCounterNode != null)
 		{
 			XmlAttribute valueAttribute = setGlobalCounterNode.Attributes["value"];
-			string setGlobalCounterValue = string.Empty;
 			if (valueAttribute != null)
 			{
-				setGlobalCounterValue = setGlobalCounterNode.Attributes["value"].InnerText.Trim();
-				SetGlobalCounter(int.Parse(setGlobalCounterValue));
+				SetGlobalCounter(int.Parse(valueAttribute.InnerText.Trim()));
 			}
 			else
 			{
@@ -387,11 +385,9 @@ public class RoomsManager : MonoBehaviour {
 			if (setCounterNode != null)
 			{
 				XmlAttribute valueAttribute = setCounterNode.Attributes["value"];
-				string setCounterValue = string.Empty;
 				if (valueAttribute != null)
 				{
-					setCounterValue = setCounterNode.Attributes["value"].InnerText.Trim();
-					SetCounter(int.Parse(setCounterValue));
+					SetCounter(int.Parse(valueAttribute.InnerText.Trim()));
 				}
 				else
 				{
